@@ -176,8 +176,8 @@ public class Plugin : BaseUnityPlugin
         {
             // Downward speed is cancelled before adding lift, so a sideways jump never ends with
             // less than 8 upward.
-            self.bodyChunks[0].vel.y = Mathf.Min(self.bodyChunks[0].vel.y, 0f) + 8f;
-            self.bodyChunks[1].vel.y = Mathf.Min(self.bodyChunks[1].vel.y, 0f) + 7f;
+            self.bodyChunks[0].vel.y = Mathf.Max(self.bodyChunks[0].vel.y, 0f) + 8f;
+            self.bodyChunks[1].vel.y = Mathf.Max(self.bodyChunks[1].vel.y, 0f) + 7f;
             self.jumpBoost = 6f;
         }
         // Straight jumps, or sideways jumps holding up, get the fixed upward burst; a plain
