@@ -239,6 +239,10 @@ public class Plugin : BaseUnityPlugin
         CreatePyroEffects(self, origin);
         self.room.AddObject(new ShockWave(origin, 200f, 0.2f, 6, false));
         HandleParryWeapons(self, origin);
+
+        // Overuse stuns and kills as it does after a jump; the counter already includes this parry.
+        if (self.pyroJumpCounter >= BaseJumpThreshold) self.Stun(60 * (self.pyroJumpCounter - (BaseJumpThreshold - 1)));
+        if (self.pyroJumpCounter >= 15) self.PyroDeath();
     }
 
     private void HandleParryWeapons(Player self, UnityEngine.Vector2 origin)

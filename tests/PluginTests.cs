@@ -118,9 +118,10 @@ public class PluginTests
         Assert.Equal(16f, near.firstChunk.vel.y, 3);
         Assert.Equal((Weapon.Mode.Thrown, -30f), (far.mode, far.firstChunk.vel.x));
         Assert.Equal(1, Count<ShockWave>(player));
-        Assert.Equal((after, 40f, 150f), (player.pyroJumpCounter, player.pyroParryCooldown, player.pyroJumpCooldown));
+        Assert.Equal((after, 40f, 150f, 180), (player.pyroJumpCounter, player.pyroParryCooldown, player.pyroJumpCooldown, player.stun));
         Assert.Equal(lift, player.bodyChunks[0].vel.y);
         Assert.Equal(1, player.room.game.GetArenaGameSession.arenaSitting.players[0].parries);
+        player.stun = 0;
         player.ClassMechanicsArtificer(); // the parry cooldown holds off the next one
         Assert.Equal(after, player.pyroJumpCounter);
     }
