@@ -77,7 +77,7 @@ public class Plugin : BaseUnityPlugin
                 // Each time the cooldown runs out, one charge of the overuse counter is removed;
                 // the next charge takes 40 ticks while the counter is at 10 or more, 60 ticks
                 // below that.
-                self.pyroJumpCooldown = self.pyroJumpCounter >= BaseJumpThreshold ? ParryCooldown : GroundCooldownLow;
+                self.pyroJumpCooldown = self.pyroJumpCounter >= BaseJumpThreshold ? GroundCooldownHigh : GroundCooldownLow;
                 self.pyroJumpCounter--;
             }
         }
