@@ -90,7 +90,7 @@ public class Plugin : BaseUnityPlugin
     {
         var input = self.input[0];
         return self.wantToJump > 0 && input.pckp && !self.pyroJumpped && self.canJump <= 0 && self.Consious &&
-               !IsInRestrictedJumpState(self) && !IsFullOrMauling(self);
+               !IsInRestrictedJumpState(self) && !IsEatingOrMauling(self);
     }
 
     /// <summary>
@@ -109,7 +109,7 @@ public class Plugin : BaseUnityPlugin
     /// Blocks the jump and parry while eating meat or mauling, so the pickup button keeps its
     /// normal use then.
     /// </summary>
-    private bool IsFullOrMauling(Player self) => self.eatMeat >= 20 || self.maulTimer >= 15;
+    private bool IsEatingOrMauling(Player self) => self.eatMeat >= 20 || self.maulTimer >= 15;
 
     private void PerformPyroJump(Player self)
     {
@@ -212,7 +212,7 @@ public class Plugin : BaseUnityPlugin
     {
         // Needs down held or crawling, and either standing on ground or holding down, so a ground
         // parry is possible while crawling without pressing down.
-        return self.input[0].pckp && !self.submerged && !self.pyroJumpped && !IsFullOrMauling(self) &&
+        return self.input[0].pckp && !self.submerged && !self.pyroJumpped && !IsEatingOrMauling(self) &&
                (self.input[0].y < 0 || self.bodyMode == Player.BodyModeIndex.Crawl) && (self.canJump > 0 || self.input[0].y < 0) &&
                self.Consious && self.pyroParryCooldown <= 0f;
     }
