@@ -196,10 +196,10 @@ public class Plugin : BaseUnityPlugin
             self.jumpBoost = 8f;
         }
         // Holding up trades sideways speed for height: 10 and 8 instead of 15 and 13.
-        float num = (y == 1) ? 10f : 15f;
-        float num2 = (y == 1) ? 8f : 13f;
-        self.bodyChunks[0].vel.x = num * x;
-        self.bodyChunks[1].vel.x = num2 * x;
+        float firstChunkSpeed = (y == 1) ? 10f : 15f;
+        float secondChunkSpeed = (y == 1) ? 8f : 13f;
+        self.bodyChunks[0].vel.x = firstChunkSpeed * x;
+        self.bodyChunks[1].vel.x = secondChunkSpeed * x;
         self.animation = Player.AnimationIndex.Flip;
         self.pyroJumpCounter += 1;
         self.pyroJumpCooldown = FullCooldown;
