@@ -88,8 +88,7 @@ public class Plugin : BaseUnityPlugin
 
     private bool CanPerformPyroJump(Player self)
     {
-        var input = self.input[0];
-        return self.wantToJump > 0 && input.pckp && !self.pyroJumpped && self.canJump <= 0 && self.Consious &&
+        return self.wantToJump > 0 && self.input[0].pckp && !self.pyroJumpped && self.canJump <= 0 && self.Consious &&
                !IsInRestrictedJumpState(self) && !IsEatingOrMauling(self);
     }
 
@@ -149,7 +148,7 @@ public class Plugin : BaseUnityPlugin
         self.room.InGameNoise(new Noise.InGameNoise(origin, NoiseRadius, self, 1f));
     }
 
-    private bool IsZeroG(Player self) => (self.bodyMode == Player.BodyModeIndex.ZeroG || self.room.gravity == 0f) || self.gravity == 0f;
+    private bool IsZeroG(Player self) => self.bodyMode == Player.BodyModeIndex.ZeroG || self.room.gravity == 0f || self.gravity == 0f;
 
     private void ApplyZeroGJumpVelocity(Player self)
     {
@@ -245,7 +244,7 @@ public class Plugin : BaseUnityPlugin
         if (self.pyroJumpCounter >= 15) self.PyroDeath();
     }
 
-    private void HandleParryWeapons(Player self, UnityEngine.Vector2 origin)
+    private void HandleParryWeapons(Player self, Vector2 origin)
     {
         var parryWeapons = new List<Weapon>();
         foreach (var objectList in self.room.physicalObjects)
